@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public partial class PoolGameObjects<T> : Pool<T> where T: Component {
+
+    private T m_Template;
+
+    public PoolGameObjects(T template) : base(null) {
+        m_Template = template;
+        m_Template.gameObject.SetActive(false);
+        m_CreateCallback = createItem;
+    }
+
+    public void hideAll(int startIndex = 0) {
+        for(int i = startIndex; i < items.Count; i++) {
+            if (items[i].gameObject.activeSelf)
+                items[i].gameObject.SetActive(false);
+        }
+    }
+}
