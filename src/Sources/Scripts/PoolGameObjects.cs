@@ -10,6 +10,10 @@ public partial class PoolGameObjects<T> : Pool<T> where T: Component {
         m_CreateCallback = createItem;
     }
 
+    private T createItem() {
+        return Utils.duplicate(m_Template.gameObject).GetComponent<T>();
+    }
+
     public void hideAll(int startIndex = 0) {
         for(int i = startIndex; i < items.Count; i++) {
             if (items[i].gameObject.activeSelf)
