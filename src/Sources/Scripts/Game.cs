@@ -22,7 +22,7 @@ public class Game : MonoBehaviour {
     public AudioSource m_AudioWood;
     public RectTransform m_EndScreen;
 
-    public bool SEEN_INTRO  = false;
+    public static bool SEEN_INTRO  = false;
     private HouseState m_House;
     private List<Interactive> m_Interactives;
 
