@@ -24,16 +24,14 @@ namespace UnityEngine {
 
     public class Animation : Behaviour {
 
-        public bool isPlaying { get; private set; }
         public int timesPlayed { get; private set; }
 
         public void Play() {
-            isPlaying = true;
             timesPlayed++;
         }
 
+        // with no renderer, nothing is left playing to stop
         public void Stop() {
-            isPlaying = false;
         }
     }
 }

@@ -39,7 +39,7 @@ namespace UnityEngine {
         public GameObject gameObject { get { return this; } }
         public Transform transform { get { return GetComponent<Transform>(); } }
         public bool activeSelf { get { return m_Active; } }
-        public bool activeInHierarchy { get { return m_Active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
+        internal bool activeInHierarchy { get { return m_Active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 
         public void SetActive(bool value) {
             m_Active = value;
