@@ -108,7 +108,6 @@ public class JobTests {
         Click("OK");
         Teach("Learn skills...", "Fishing");
         Teach("Acquire knowledge...", "Orientation");
-        SearchRandomly();
         Click("Kid");
         Click("What do you know?");
         Assert.Equal("I know about Fishing, Orientation", Message());
