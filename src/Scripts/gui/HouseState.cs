@@ -48,9 +48,9 @@ public class HouseState : MonoBehaviour
 
     public string getBadStrategyLine()
     {
-        string[] r = { "I can't secure her enough before I die.", "She will have to survive with what I find for her.",
+        string[] lines = { "I can't secure her enough before I die.", "She will have to survive with what I find for her.",
         "There is too many threats outside.","She can't stay here." };
-        return r[(int)goodUsage];
+        return lines[(int)goodUsage];
     }
 
 
@@ -85,21 +85,19 @@ public class HouseState : MonoBehaviour
     }
     public List<Activity> getAvailableActivities(Activity.Category category)
     {
-        List<Activity> r = Game.instance.m_Database.activities.FindAll(
+        return Game.instance.m_Database.activities.FindAll(
         delegate (Activity x)
         {
             return x.category == category &&
              m_Acquired.Contains(x) == false && isActivityAvailable(x);
         });
-        return r;
     }
 
     public SurvivalConfig GetStats()
     {
-        SurvivalConfig s = new SurvivalConfig(sumUsage(Activity.Usage.Active),
+        return new SurvivalConfig(sumUsage(Activity.Usage.Active),
         sumUsage(Activity.Usage.Passive), sumUsage(Activity.Usage.Indoor),
         sumUsage(Activity.Usage.Outdoor));
-        return s;
     }
 
     public Vector2 GetStatsBalance()
@@ -129,7 +127,7 @@ public class HouseState : MonoBehaviour
 
     public string getTimeLeftline()
     {
-        float t = (float)timeLeft / (float)timeLeftStart;
+        float t = (float)timeLeft / timeLeftStart;
         string s = string.Empty;
         if (t < 0.1f)
         {
@@ -161,7 +159,7 @@ public class HouseState : MonoBehaviour
         int limit = 0;
         testCompletion(ref survived, ref survivalStrategy, ref bestSum,
         ref limit);
-        float p = (float)bestSum / (float)limit * 100f;
+        float p = (float)bestSum / limit * 100f;
         if (p < 25)
         {
             return "She <color=orange>is not yet</color> ready to make it on her own.";
@@ -191,7 +189,7 @@ public class HouseState : MonoBehaviour
             usages[(int)Activity.Usage.Active]+usages[(int)Activity.Usage.Outdoor],
             usages[(int)Activity.Usage.Passive]+usages[(int)Activity.Usage.Outdoor]};
 
-        List<Strategy> mS = new List<Strategy>();
+        List<Strategy> bestStrategies = new List<Strategy>();
         bestStrategySum = -1;
         for (int i = 0; i < 4; i++)
         {
@@ -199,16 +197,16 @@ public class HouseState : MonoBehaviour
             Debug.Log("STRATEGY " + (Strategy)i + " " + strategies[i]);
             if (strategies[i] > bestStrategySum)
             {
-                mS.Clear();
+                bestStrategies.Clear();
             }
             if (strategies[i] >= bestStrategySum)
             {
-                mS.Add((Strategy)i);
+                bestStrategies.Add((Strategy)i);
                 bestStrategySum = strategies[i];
             }
         }
 
-        bestStrategy = Utils.randomItem(mS);
+        bestStrategy = Utils.randomItem(bestStrategies);
 
         if (leftToDie == false)
         {
@@ -242,29 +240,29 @@ public class HouseState : MonoBehaviour
         }
         else
         {
-            int highestCategory = 1000;
+            int lowestCategorySum = 1000;
             int[] survivalCatSums = {
             sumSurvivalCategory(SurvivalConfig.Category.Food),
             sumSurvivalCategory(SurvivalConfig.Category.Health),
             sumSurvivalCategory(SurvivalConfig.Category.Survival)
             };
 
-            List<SurvivalConfig.Category> mC = new List<SurvivalConfig.Category>();
+            List<SurvivalConfig.Category> worstCategories = new List<SurvivalConfig.Category>();
             for (int i = 0; i < 3; i++)
             {
                 Debug.Log("SUM survival category " + (SurvivalConfig.Category)i + " " + survivalCatSums[i]);
-                if (survivalCatSums[i] < highestCategory)
+                if (survivalCatSums[i] < lowestCategorySum)
                 {
-                    mC.Clear();
+                    worstCategories.Clear();
                 }
-                if (survivalCatSums[i] <= highestCategory)
+                if (survivalCatSums[i] <= lowestCategorySum)
                 {
-                    mC.Add((SurvivalConfig.Category)i);
-                    highestCategory = survivalCatSums[i];
+                    worstCategories.Add((SurvivalConfig.Category)i);
+                    lowestCategorySum = survivalCatSums[i];
                 }
             }
 
-            SurvivalConfig.Category worstCategory = Utils.randomItem(mC);
+            SurvivalConfig.Category worstCategory = Utils.randomItem(worstCategories);
             if (bestStrategy == Strategy.ActiveIndoor ||
             bestStrategy == Strategy.PassiveIndoor)
             {
