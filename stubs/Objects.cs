@@ -36,7 +36,6 @@ namespace UnityEngine {
             Host.roots.Add(transform);
         }
 
-        public GameObject gameObject { get { return this; } }
         public Transform transform { get { return GetComponent<Transform>(); } }
         public bool activeSelf { get { return m_Active; } }
         internal bool activeInHierarchy { get { return m_Active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }

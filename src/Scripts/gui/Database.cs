@@ -12,7 +12,7 @@ public class Database : MonoBehaviour
         activities = new List<Activity>();
         Activity a;
         Activity.Category category = Activity.Category.Skill;
-        SurvivalConfig.Category SCat;
+        SurvivalConfig.Category survivalCategory;
         string[] info;
         string[] lines = m_Data.text.Split('\n');
 
@@ -47,18 +47,18 @@ public class Database : MonoBehaviour
             {
                 break;
             }
-            SCat = SurvivalConfig.Category.None;
+            survivalCategory = SurvivalConfig.Category.None;
 
             switch (info[6])
             {
                 case "F":
-                    SCat = SurvivalConfig.Category.Food;
+                    survivalCategory = SurvivalConfig.Category.Food;
                     break;
                 case "H":
-                    SCat = SurvivalConfig.Category.Health;
+                    survivalCategory = SurvivalConfig.Category.Health;
                     break;
                 case "S":
-                    SCat = SurvivalConfig.Category.Survival;
+                    survivalCategory = SurvivalConfig.Category.Survival;
                     break;
             }
             a = new Activity(info[0], category, new SurvivalConfig(parseInt(info[2]),
@@ -66,7 +66,7 @@ public class Database : MonoBehaviour
             parseInt(info[4]),
             parseInt(info[5]),
             parseInt(info[7]),
-            SCat), info[8], info[9]);
+            survivalCategory), info[8], info[9]);
             activities.Add(a);
         }
     }

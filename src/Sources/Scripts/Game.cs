@@ -300,8 +300,7 @@ public class Game : MonoBehaviour {
     private void showKidStatus() {
 
         List<Activity> acquired = m_House.m_Acquired.FindAll(x => x.category == Activity.Category.Knowledge || x.category == Activity.Category.Skill);
-        string line = "I know nothing." +
-            "";
+        string line = "I know nothing.";
         if (acquired.Count > 0)
             line = "I know about " + String.Join(", ", acquired.ConvertAll(x => x.name).ToArray());
 
@@ -401,15 +400,15 @@ public class Game : MonoBehaviour {
             // search anything
             instance.playClickDoor();
 
-            List<string> shuffle = new List<string>();
-            shuffle.AddRange(m_ItemsSearchable[0]);
-            shuffle.AddRange(m_ItemsSearchable[1]);
-            shuffle.AddRange(m_ItemsSearchable[2]);
-            shuffle.AddRange(m_ItemsSearchable[3]);
+            List<string> searchable = new List<string>();
+            searchable.AddRange(m_ItemsSearchable[0]);
+            searchable.AddRange(m_ItemsSearchable[1]);
+            searchable.AddRange(m_ItemsSearchable[2]);
+            searchable.AddRange(m_ItemsSearchable[3]);
 
-            if (shuffle.Count > 0) {
+            if (searchable.Count > 0) {
 
-                string item = Utils.randomItem(shuffle);
+                string item = Utils.randomItem(searchable);
                 addItem(item);
                 m_ItemsSearchable[0].Remove(item);
                 m_ItemsSearchable[1].Remove(item);

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public partial class PoolGameObjects<T> : Pool<T> where T: Component {
+public class PoolGameObjects<T> : Pool<T> where T: Component {
 
     private T m_Template;
 

@@ -52,15 +52,15 @@ public class Utils : MonoBehaviour {
 
     public static GameObject duplicate(GameObject template, Transform parent = null) {
 
-        GameObject arc = GameObject.Instantiate(template.gameObject);
-        arc.name = template.name;
+        GameObject clone = GameObject.Instantiate(template);
+        clone.name = template.name;
 
         if (parent == null) parent = template.transform.parent;
-        arc.transform.SetParent(parent);
-        arc.transform.localScale = template.transform.localScale;
-        arc.transform.localPosition = template.transform.position;
-        arc.SetActive(true);
+        clone.transform.SetParent(parent);
+        clone.transform.localScale = template.transform.localScale;
+        clone.transform.localPosition = template.transform.position;
+        clone.SetActive(true);
 
-        return arc;
+        return clone;
     }
 }
